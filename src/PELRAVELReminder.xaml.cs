@@ -151,6 +151,10 @@ namespace jReminder
                 Close();
                 System.Environment.Exit(0);
             }
+            if (checkReg())
+            {
+                createReg();
+            }
             SystemEvents.UserPreferenceChanged += new UserPreferenceChangedEventHandler(SystemEvents_UserPreferenceChanged);
             SystemEvents.PowerModeChanged += new PowerModeChangedEventHandler(SystemEvents_PowerModeChanged);
             SourceInitialized += new EventHandler(MainWindow_SourceInitialized);
