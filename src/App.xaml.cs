@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace jReminder
+{
+    public partial class App : Application
+    {
+    }
+}
