@@ -219,7 +219,7 @@ namespace jReminder
         {
             RegistryKey rk = Registry.LocalMachine;
             subkey = "HARDWARE\\DESCRIPTION\\SYSTEM\\BIOS";
-            rk = rk.OpenSubKey(subkey, true);
+            rk = rk.OpenSubKey(subkey, false);
             string systemProductName;
             if (rk != null && rk.GetValue("SystemProductName") != null)
             {
@@ -266,7 +266,7 @@ namespace jReminder
             // The key path depends on process bitness: Wow6432Node for a 64-bit process. The same
             // rule is used in setHiddenReg.
             subkey = Is64Bit() ? "SOFTWARE\\Wow6432Node\\PELRAVEL Remind Manager" : "SOFTWARE\\PELRAVEL Remind Manager";
-            rk = rk.OpenSubKey(subkey, true);
+            rk = rk.OpenSubKey(subkey, false);
             if (rk != null)
             {
                 if (rk.GetValue("BootTime") == null)
@@ -869,7 +869,7 @@ namespace jReminder
 
         private void rmRegisterButton_Click(object sender, RoutedEventArgs e)
         {
-            string appPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            string appPath = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             Process registerProcess = new Process();
             registerProcess.StartInfo.FileName = appPath + "\\PELRAVELOnlineRegister.exe";
             try
