@@ -598,16 +598,16 @@ namespace jReminder
                 positionY = workArea.Bottom;
             }
             // Only called for its side effect of setting the DPI factors that
-            // CaculateReminderPosition divides by. The pixel outputs are not used.
+            // CalculateReminderPosition divides by. The pixel outputs are not used.
             TransformToPixels(this, defaultUnitX, defaultUnitY, out pixelX, out pixelY);
-            CaculateReminderPosition(positionX, positionY);
+            CalculateReminderPosition(positionX, positionY);
             // If the notice is showing when the layout changes, it is slid in again at the new
             // position, or hidden when there is no animation.
             if (window.Visibility == Visibility.Visible)
             {
                 if (this.FindName("topDoubleAnimationUsingKeyFrames") is DoubleAnimationUsingKeyFrames)
                 {
-                    LunchReminderAnimation(false);
+                    LaunchReminderAnimation(false);
                     return;
                 }
                 window.Visibility = Visibility.Hidden;
@@ -619,7 +619,7 @@ namespace jReminder
         /// it rises one height from the edge. Reverse swaps the key frames. Left stays fixed in
         /// both. FindName must find the key frame objects, or this throws.
         /// </summary>
-        private void LunchReminderAnimation(bool IsAnimationReverse)
+        private void LaunchReminderAnimation(bool IsAnimationReverse)
         {
             if (!IsAnimationReverse)
             {
@@ -665,7 +665,7 @@ namespace jReminder
         /// DPI factor. TransformToPixels must have run first, or the factors are 0. At 144 DPI the
         /// factor is 1.5, so a pixel x of 1920 becomes 1280.
         /// </summary>
-        private void CaculateReminderPosition(int x, int y)
+        private void CalculateReminderPosition(int x, int y)
         {
             // Without the slide animation, the window is placed in its final spot, above the
             // bottom edge, by subtracting its height. With the animation, Top sits at the edge
@@ -769,7 +769,7 @@ namespace jReminder
 
                 if (this.FindName("topDoubleAnimationUsingKeyFrames") is DoubleAnimationUsingKeyFrames)
                 {
-                    LunchReminderAnimation(false);
+                    LaunchReminderAnimation(false);
                 }
             }
             if (timer.IsEnabled)
@@ -882,7 +882,7 @@ namespace jReminder
             }
             if (this.FindName("topDoubleAnimationUsingKeyFrames") is DoubleAnimationUsingKeyFrames)
             {
-                LunchReminderAnimation(true);
+                LaunchReminderAnimation(true);
             }
             else
             {
@@ -915,7 +915,7 @@ namespace jReminder
             }
             if (this.FindName("topDoubleAnimationUsingKeyFrames") is DoubleAnimationUsingKeyFrames)
             {
-                LunchReminderAnimation(true);
+                LaunchReminderAnimation(true);
             }
             else
             {
@@ -935,7 +935,7 @@ namespace jReminder
         {
             if (this.FindName("topDoubleAnimationUsingKeyFrames") is DoubleAnimationUsingKeyFrames)
             {
-                LunchReminderAnimation(true);
+                LaunchReminderAnimation(true);
             }
             else
             {

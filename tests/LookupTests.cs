@@ -33,7 +33,7 @@ namespace jReminder.Tests
                     XElement animation = storyboard.Elements(Presentation + "DoubleAnimationUsingKeyFrames").Single(a => (string)a.Attribute(Xaml + "Name") == names[i]);
                     Assert.Equal("window", (string)animation.Attribute("Storyboard.TargetName"));
                     Assert.Equal(i == 1 ? "Top" : "Left", (string)animation.Attribute("Storyboard.TargetProperty"));
-                    Assert.True(animation.Elements().Count() >= 2, names[i] + " needs the two key frames that LunchReminderAnimation sets");
+                    Assert.True(animation.Elements().Count() >= 2, names[i] + " needs the two key frames that LaunchReminderAnimation sets");
                 }
             }
         }
