@@ -547,8 +547,7 @@ namespace jReminder
             double screenWidth, screenHeight, wpfScreenWidth, wpfScreenHeight, dpiWidthRatio, dpiHeightRatio;
             System.Drawing.Rectangle workArea;
             int positionX, positionY, pixelX, pixelY;
-            System.Drawing.Rectangle bounds = Screen.PrimaryScreen.Bounds;
-            screenWidth = bounds.Width;
+            screenWidth = Screen.PrimaryScreen.Bounds.Width;
             screenHeight = Screen.PrimaryScreen.Bounds.Height;
             wpfScreenWidth = SystemParameters.PrimaryScreenWidth;
             wpfScreenHeight = SystemParameters.PrimaryScreenHeight;
